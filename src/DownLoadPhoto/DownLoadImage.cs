@@ -419,11 +419,11 @@ namespace DownLoadPhoto
                         updataimage.StyleCode = str;
                         updataimage.StartDate = DateTime.Parse("1980-01-01");
                         updataimage.LoadStylePhotoInDB(false, true);
-                        DBClient.NonQuery(String.Format("photoSaveLog '{0}',N'{1}'", str, "save in db ",eshopConn));
+                        DBClient.NonQuery(String.Format("photoSaveLog '{0}',N'{1}'", str, "save in db "), eshopConn);
                     }
                     catch (Exception error)
                     {
-                        DBClient.NonQuery(String.Format("photoSaveLog '{0}',N'{1}'", str, error.Message, eshopConn));
+                        DBClient.NonQuery(String.Format("photoSaveLog '{0}',N'{1}'", str, error.Message), eshopConn);
                     }
                 }
             }
@@ -539,7 +539,7 @@ namespace DownLoadPhoto
                 sex = "2";
             if (waterMark)
             {
-                ImageEditor editimage = new ImageEditor();
+                ImageEditorNew editimage = new ImageEditorNew();
                 editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0190_0237_PAIPAI.jpg"), 190, 237, backup, sharp, @"\\photoserver.example\PhotoSource\WaterMark\0190_0237_PAIPAI.png");
                 editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0300_0375_PAIPAI.jpg"), 300, 375, backup, sharp, @"\\photoserver.example\PhotoSource\WaterMark\0300_0375_PAIPAI.png");
                 editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0400_0500_PAIPAI.jpg"), 400, 500, backup, sharp, @"\\photoserver.example\PhotoSource\WaterMark\0400_0500_PAIPAI.png");
@@ -569,13 +569,13 @@ namespace DownLoadPhoto
                 editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0800_1000.jpg"), 800, 1000, backup, sharp, @"\\photoserver.example\PhotoSource\WaterMark\0800_1000.png");
                 editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0400_0500_B2C.jpg"), 400, 500, backup, sharp, @"\\photoserver.example\PhotoSource\WaterMark\0400_0500_B2C.png");
                 editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0158_0197_B2C.jpg"), 158, 197, backup, sharp,  @"\\photoserver.example\PhotoSource\WaterMark\0158_0197_B2C.png");
-               editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_1000_1000_B2C.jpg"), 1000, 1000, backup, sharp,ImageEditor.PictureEditMode.DisortedCenter ,@"\\photoserver.example\PhotoSource\WaterMark\1000_1000_B2C.png");
-               editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0500_0500_B2C.jpg"), 500, 500, backup, sharp, ImageEditor.PictureEditMode.DisortedCenter, @"\\photoserver.example\PhotoSource\WaterMark\0500_0500_B2C.png");
+               editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_1000_1000_B2C.jpg"), 1000, 1000, backup, sharp,ImageEditorNew.PictureEditMode.DisortedCenter ,@"\\photoserver.example\PhotoSource\WaterMark\1000_1000_B2C.png");
+               editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0500_0500_B2C.jpg"), 500, 500, backup, sharp, ImageEditorNew.PictureEditMode.DisortedCenter, @"\\photoserver.example\PhotoSource\WaterMark\0500_0500_B2C.png");
 
             }
             else
             {
-                ImageEditor editimage = new ImageEditor();
+                ImageEditorNew editimage = new ImageEditorNew();
                 if (fi.Name.ToUpper().Contains("7.JPG" ))
                 {
                     editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0200_0200.jpg"), 200, 200, backup, sharp);
@@ -583,10 +583,10 @@ namespace DownLoadPhoto
                     editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0500_0500.jpg"), 500, 500, backup, sharp);
                     editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0800_0800.jpg"), 800, 800, backup, sharp);
                     editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_1000_1000.jpg"), 1000, 1000, backup, sharp);
-                    editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0150_0205_B2C.jpg"), 150, 205, backup, sharp, ImageEditor.PictureEditMode.DisortedCenter);
-                    editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0400_0460_B2C.jpg"), 400, 460, backup, sharp, ImageEditor.PictureEditMode.DisortedCenter);
-                    editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0068_0068_B2C.jpg"), 68, 68, backup, sharp, ImageEditor.PictureEditMode.DisortedCenter);
-                    editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0800_0800_B2C.jpg"), 800, 800, backup, sharp, ImageEditor.PictureEditMode.DisortedCenter);
+                    editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0150_0205_B2C.jpg"), 150, 205, backup, sharp, ImageEditorNew.PictureEditMode.DisortedCenter);
+                    editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0400_0460_B2C.jpg"), 400, 460, backup, sharp, ImageEditorNew.PictureEditMode.DisortedCenter);
+                    editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0068_0068_B2C.jpg"), 68, 68, backup, sharp, ImageEditorNew.PictureEditMode.DisortedCenter);
+                    editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0800_0800_B2C.jpg"), 800, 800, backup, sharp, ImageEditorNew.PictureEditMode.DisortedCenter);
                     editimage.Edit(fi.FullName, Path.Combine(newFilePath, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0520_0520.jpg"), 520, 520, backup, sharp);
                 }
                 else
@@ -995,7 +995,7 @@ namespace DownLoadPhoto
                                 sex = "2";
                             try
                             {
-                                ImageEditor editimage = new ImageEditor();
+                                ImageEditorNew editimage = new ImageEditorNew();
                                 string checkIFMT = string.Empty;
 
                                 if (waterMark)
@@ -1030,8 +1030,8 @@ namespace DownLoadPhoto
 
                                     editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0400_0500_B2C.jpg"), 400, 500, pbackup, psharp, @"\\photoserver.example\PhotoSource\WaterMark\0400_0500_B2C.png");
                                     editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0158_0197_B2C.jpg"), 158, 197, pbackup, psharp, @"\\photoserver.example\PhotoSource\WaterMark\0158_0197_B2C.png");
-                               editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_1000_1000_B2C.jpg"), 1000, 1000, pbackup, psharp, ImageEditor.PictureEditMode.DisortedCenter,@"\\photoserver.example\PhotoSource\WaterMark\1000_1000_B2C.png");
-                               editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0500_0500_B2C.jpg"), 500, 500, pbackup, psharp, ImageEditor.PictureEditMode.DisortedCenter,@"\\photoserver.example\PhotoSource\WaterMark\0500_0500_B2C.png");
+                               editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_1000_1000_B2C.jpg"), 1000, 1000, pbackup, psharp, ImageEditorNew.PictureEditMode.DisortedCenter,@"\\photoserver.example\PhotoSource\WaterMark\1000_1000_B2C.png");
+                               editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0500_0500_B2C.jpg"), 500, 500, pbackup, psharp, ImageEditorNew.PictureEditMode.DisortedCenter,@"\\photoserver.example\PhotoSource\WaterMark\0500_0500_B2C.png");
 
                                 }
                                 else
@@ -1045,8 +1045,8 @@ namespace DownLoadPhoto
                                         editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0375_0375.jpg"), 375, 375, pbackup, psharp);          
                                         editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0500_0500.jpg"), 500, 500, pbackup, psharp);
                                         editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_1000_1000.jpg"), 1000, 1000, pbackup, psharp);
-                                        editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0150_0205_B2C.jpg"), 150, 205, pbackup, psharp, ImageEditor.PictureEditMode.DisortedCenter);
-                                        editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0400_0460_B2C.jpg"), 400, 460, pbackup, psharp, ImageEditor.PictureEditMode.DisortedCenter);
+                                        editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0150_0205_B2C.jpg"), 150, 205, pbackup, psharp, ImageEditorNew.PictureEditMode.DisortedCenter);
+                                        editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0400_0460_B2C.jpg"), 400, 460, pbackup, psharp, ImageEditorNew.PictureEditMode.DisortedCenter);
                                         editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0068_0068_B2C.jpg"), 68, 68, pbackup, psharp);
                                         editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0800_0800_B2C.jpg"), 800, 800, pbackup, psharp);
                                         editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0520_0520.jpg"), 520, 520, pbackup, psharp);
@@ -1057,7 +1057,7 @@ namespace DownLoadPhoto
                                     }
                                     else if (fi.Name.ToUpper().Contains("83.JPG"))
                                     {
-                                        editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_1_1_1_0624_0800.jpg"), 624, 800, pbackup, psharp, ImageEditor.PictureEditMode.EqualWidth);
+                                        editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_1_1_1_0624_0800.jpg"), 624, 800, pbackup, psharp, ImageEditorNew.PictureEditMode.EqualWidth);
                                     }
                                     else
                                     {
@@ -1095,7 +1095,7 @@ namespace DownLoadPhoto
                                         editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + "_" + photoID + "_" + sex + "_" + sideName + "_0400_0530.jpg"), 400, 530, pbackup, psharp);
                                     }
                                 }
-                                editimage = new ImageEditor();
+                                editimage = new ImageEditorNew();
                                 if (!string.IsNullOrEmpty(pStyleFolder))
                                 {
                                     if (waterMark)
@@ -1130,8 +1130,8 @@ namespace DownLoadPhoto
 
                                         editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0400_0500_B2C.jpg"), 400, 500, pbackup, psharp, @"\\photoserver.example\PhotoSource\WaterMark\0400_0500_B2C.png");
                                         editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0158_0197_B2C.jpg"), 158, 197, pbackup, psharp, @"\\photoserver.example\PhotoSource\WaterMark\0158_0197_B2C.png");
-                                     editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_1000_1000_B2C.jpg"), 1000, 1000, pbackup, psharp, ImageEditor.PictureEditMode.DisortedCenter,@"\\photoserver.example\PhotoSource\WaterMark\1000_1000_B2C.png");
-                                     editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0500_0500_B2C.jpg"), 500, 500, pbackup, psharp, ImageEditor.PictureEditMode.DisortedCenter, @"\\photoserver.example\PhotoSource\WaterMark\0500_0500_B2C.png");
+                                     editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_1000_1000_B2C.jpg"), 1000, 1000, pbackup, psharp, ImageEditorNew.PictureEditMode.DisortedCenter,@"\\photoserver.example\PhotoSource\WaterMark\1000_1000_B2C.png");
+                                     editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0500_0500_B2C.jpg"), 500, 500, pbackup, psharp, ImageEditorNew.PictureEditMode.DisortedCenter, @"\\photoserver.example\PhotoSource\WaterMark\0500_0500_B2C.png");
 
                                     }
                                     else
@@ -1145,8 +1145,8 @@ namespace DownLoadPhoto
                                             editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0375_0375.jpg"), 375, 375, pbackup, psharp);          
                                             editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0500_0500.jpg"), 500, 500, pbackup, psharp);
                                             editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_1000_1000.jpg"), 1000, 1000, pbackup, psharp);
-                                            editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0150_0205_B2C.jpg"), 150, 205, pbackup, psharp, ImageEditor.PictureEditMode.DisortedCenter);
-                                            editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0400_0460_B2C.jpg"), 400, 460, pbackup, psharp, ImageEditor.PictureEditMode.DisortedCenter);
+                                            editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0150_0205_B2C.jpg"), 150, 205, pbackup, psharp, ImageEditorNew.PictureEditMode.DisortedCenter);
+                                            editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0400_0460_B2C.jpg"), 400, 460, pbackup, psharp, ImageEditorNew.PictureEditMode.DisortedCenter);
                                             editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0068_0068_B2C.jpg"), 68, 68, pbackup, psharp);
                                             editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0800_0800_B2C.jpg"), 800, 800, pbackup, psharp);
                                             editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_" + photoID + "_" + sex + "_" + sideName + "_0520_0520.jpg"), 520, 520, pbackup, psharp);
@@ -1157,7 +1157,7 @@ namespace DownLoadPhoto
                                         }
                                         else if (fi.Name.ToUpper().Contains("83.JPG"))
                                         {
-                                            editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_1_1_1_0624_0800.jpg"), 624, 800, pbackup, psharp, ImageEditor.PictureEditMode.EqualWidth);
+                                            editimage.Edit(fi.FullName, Path.Combine(pStyleFolder, eColorId + "_1_1_1_0624_0800.jpg"), 624, 800, pbackup, psharp, ImageEditorNew.PictureEditMode.EqualWidth);
                                         }
                                         else
                                         {
@@ -1325,7 +1325,7 @@ namespace DownLoadPhoto
                             }
                             if (waterMark)
                             {
-                                ImageEditor editimage = new ImageEditor();
+                                ImageEditorNew editimage = new ImageEditorNew();
                                 editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0190_0237_PAIPAI.jpg"), 190, 237, pbackup, psharp, @"\\photoserver.example\PhotoSource\WaterMark\0190_0237_PAIPAI.png");
                                 editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0300_0375_PAIPAI.jpg"), 300, 375, pbackup, psharp, @"\\photoserver.example\PhotoSource\WaterMark\0300_0375_PAIPAI.png");
                                 editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0400_0500_PAIPAI.jpg"), 400, 500, pbackup, psharp, @"\\photoserver.example\PhotoSource\WaterMark\0400_0500_PAIPAI.png");
@@ -1356,21 +1356,21 @@ namespace DownLoadPhoto
 
                                 editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0400_0500_B2C.jpg"), 400, 500, pbackup, psharp, @"\\photoserver.example\PhotoSource\WaterMark\0400_0500_B2C.png");
                                 editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0158_0197_B2C.jpg"), 158, 197, pbackup, psharp, @"\\photoserver.example\PhotoSource\WaterMark\0158_0197_B2C.png");
-                                editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_1000_1000_B2C.jpg"), 1000, 1000, pbackup, psharp, ImageEditor.PictureEditMode.DisortedCenter, @"\\photoserver.example\PhotoSource\WaterMark\1000_1000_B2C.png");
-                                editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0500_0500_B2C.jpg"), 500, 500, pbackup, psharp, ImageEditor.PictureEditMode.DisortedCenter, @"\\photoserver.example\PhotoSource\WaterMark\0500_0500_B2C.png");
+                                editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_1000_1000_B2C.jpg"), 1000, 1000, pbackup, psharp, ImageEditorNew.PictureEditMode.DisortedCenter, @"\\photoserver.example\PhotoSource\WaterMark\1000_1000_B2C.png");
+                                editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0500_0500_B2C.jpg"), 500, 500, pbackup, psharp, ImageEditorNew.PictureEditMode.DisortedCenter, @"\\photoserver.example\PhotoSource\WaterMark\0500_0500_B2C.png");
 
                             }
                             else
                             {
                                 GC.Collect();  
-                                ImageEditor editimage = new ImageEditor();
+                                ImageEditorNew editimage = new ImageEditorNew();
                                 ExecuteProcedure("photoSaveLog", SourceStyleIDdFolder, "开始冲图" + pStyleFolderSECOND);
                                 editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0200_0200.jpg"), 200, 200, pbackup, psharp);
                                 editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0375_0375.jpg"), 375, 375, pbackup, psharp);          
                                 editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0500_0500.jpg"), 500, 500, pbackup, psharp);
                                 editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_1000_1000.jpg"), 1000, 1000, pbackup, psharp);
-                                editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0150_0205_B2C.jpg"), 150, 205, pbackup, psharp, ImageEditor.PictureEditMode.DisortedCenter);
-                                editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0400_0460_B2C.jpg"), 400, 460, pbackup, psharp, ImageEditor.PictureEditMode.DisortedCenter);
+                                editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0150_0205_B2C.jpg"), 150, 205, pbackup, psharp, ImageEditorNew.PictureEditMode.DisortedCenter);
+                                editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0400_0460_B2C.jpg"), 400, 460, pbackup, psharp, ImageEditorNew.PictureEditMode.DisortedCenter);
                                 editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0068_0068_B2C.jpg"), 68, 68, pbackup, psharp);
                                 editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0800_0800_B2C.jpg"), 800, 800, pbackup, psharp);
                                 editimage.Edit(fi.FullName, Path.Combine(pStyleFolderSECOND, colorCode + iMode + "_" + view + "_" + sideName + "_0190_0237_PAIPAI.jpg"), 190, 237, pbackup, psharp);
@@ -1441,7 +1441,7 @@ namespace DownLoadPhoto
         /// </summary>
         private void GenMeTeePictures(string styleId)
         {
-            ImageEditor editimage = new ImageEditor();
+            ImageEditorNew editimage = new ImageEditorNew();
             string pStyleFolder = ConfigurationManager.AppSettings["PhotoProductPath"].ToString();
             List<string> styleidList = new List<string>();
             styleidList.Add(styleId);
@@ -1597,7 +1597,7 @@ namespace DownLoadPhoto
                         }
                         try
                         {
-                            ImageEditor editimage = new ImageEditor();
+                            ImageEditorNew editimage = new ImageEditorNew();
                             //编辑pic
                             editimage.Edit(fi.FullName, Path.Combine(targetStyleFolder, pngName), 720);
                             editimage.Edit(fi.FullName, Path.Combine(targetStyleFolder, pngName), 700);
@@ -2290,7 +2290,7 @@ namespace DownLoadPhoto
                 otherwater1200 = @"\\photoserver.example\workpage\TaobaoDesc\bsx_logo-1200.png";
             }
             GC.Collect();
-            ImageEditor editimage = new ImageEditor();
+            ImageEditorNew editimage = new ImageEditorNew();
             try
             {
                 if (waterMark)
@@ -2398,7 +2398,7 @@ namespace DownLoadPhoto
                     {
                         case 500:
                             string target500 = Path.Combine(fi.DirectoryName, site + "_" + sort + "_0500_0500.jpg");
-                            editimage.Edit(fi.FullName, target500, width, height, false, false, ImageEditor.PictureEditMode.EqualWidth);
+                            editimage.Edit(fi.FullName, target500, width, height, false, false, ImageEditorNew.PictureEditMode.EqualWidth);
                             result = target500;
                             break;
                         case 800:
@@ -2416,12 +2416,12 @@ namespace DownLoadPhoto
                             }
                             else
                             {
-                                editimage.Edit(fi.FullName, Path.Combine(fi.DirectoryName, site + "_" + sort + "_0800_0800.jpg"), width, height, false, false, ImageEditor.PictureEditMode.EqualWidth);
+                                editimage.Edit(fi.FullName, Path.Combine(fi.DirectoryName, site + "_" + sort + "_0800_0800.jpg"), width, height, false, false, ImageEditorNew.PictureEditMode.EqualWidth);
                                 result = Path.Combine(fi.DirectoryName, site + "_" + sort + "_0800_0800.jpg");
                             }
                             break;
                         case 1000:
-                            editimage.Edit(fi.FullName, Path.Combine(fi.DirectoryName, site + "_" + sort + "_1000_1000.jpg"), width, height, false, false, ImageEditor.PictureEditMode.EqualWidth);
+                            editimage.Edit(fi.FullName, Path.Combine(fi.DirectoryName, site + "_" + sort + "_1000_1000.jpg"), width, height, false, false, ImageEditorNew.PictureEditMode.EqualWidth);
                             result = Path.Combine(fi.DirectoryName, site + "_" + sort + "_1000_1000.jpg");
                             break;
                     }
@@ -2496,7 +2496,7 @@ namespace DownLoadPhoto
             string otherwater800 = @"\\photoserver.example\workpage\TaobaoDesc\logo2.png";
             string tbbsxwater800 = @"\\photoserver.example\workpage\TaobaoDesc\logo3.png";
             GC.Collect();
-            ImageEditor editimage = new ImageEditor();
+            ImageEditorNew editimage = new ImageEditorNew();
             try
             {
                 if (waterMark)
@@ -2569,7 +2569,7 @@ namespace DownLoadPhoto
                     {
                         case 500:
                             string target500 = Path.Combine(fi.DirectoryName, "TBC2C_" + sort + "_0500_0500.jpg");
-                            editimage.Edit(fi.FullName, target500, width, height, false, false,ImageEditor.PictureEditMode.EqualWidth);
+                            editimage.Edit(fi.FullName, target500, width, height, false, false,ImageEditorNew.PictureEditMode.EqualWidth);
                             result = target500;
                             break;
                         case 800:
@@ -2579,12 +2579,12 @@ namespace DownLoadPhoto
                             }
                             else
                             {
-                                editimage.Edit(fi.FullName, Path.Combine(fi.DirectoryName, "TBC2C_" + sort + "_0800_0800.jpg"), width, height, false, false, ImageEditor.PictureEditMode.EqualWidth);
+                                editimage.Edit(fi.FullName, Path.Combine(fi.DirectoryName, "TBC2C_" + sort + "_0800_0800.jpg"), width, height, false, false, ImageEditorNew.PictureEditMode.EqualWidth);
                                 result = Path.Combine(fi.DirectoryName, "TBC2C_" + sort + "_0800_0800.jpg");
                             }
                             break;
                         case 1000:
-                            editimage.Edit(fi.FullName, Path.Combine(fi.DirectoryName, "TBC2C_" + sort + "_1000_1000.jpg"), width, height, false, false, ImageEditor.PictureEditMode.EqualWidth);
+                            editimage.Edit(fi.FullName, Path.Combine(fi.DirectoryName, "TBC2C_" + sort + "_1000_1000.jpg"), width, height, false, false, ImageEditorNew.PictureEditMode.EqualWidth);
                             result = Path.Combine(fi.DirectoryName, "TBC2C_" + sort + "_1000_1000.jpg");
                             break;
                     }
@@ -2623,7 +2623,7 @@ namespace DownLoadPhoto
             }
             string resultPic = string.Empty;
             GC.Collect();
-            ImageEditor editimage = new ImageEditor();
+            ImageEditorNew editimage = new ImageEditorNew();
             try
             {
                 DownLoadPhoto.DradaLio.DradaLioServiceClient client = new DownLoadPhoto.DradaLio.DradaLioServiceClient();

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.IO;
-using TigerCommon.image_common;
 using Space = ColorMine.ColorSpaces;
 using ImageMagick;
 using System.Text;
@@ -181,10 +180,10 @@ namespace DownLoadPhoto
             Bitmap dst = new Bitmap(img.Width, img.Height);
             Bitmap src = new Bitmap(img);
 
-            using (MagickImage magickImage = new MagickImage(src))
+            using (MagickImage magickImage = ImageMagic.FromBitmap(src))
             {
                 magickImage.Format = MagickFormat.Jpeg;
-                magickImage.Quality = quality;
+                magickImage.Quality = (uint)quality;
                 
                 if (File.Exists(destPath))
                     File.Delete(destPath);               

@@ -668,6 +668,10 @@ namespace DownLoadPhoto
         {
             Size size = new Size();
             float fraction = (float)spcfWidth / (float)spcfHeight;
+            // DisortedCenter keeps the whole picture: the side that is short of the target's aspect
+            // grows, and Cut fills the added band white.
+            if (mode == PictureEditMode.DisortedCenter)
+                mode = (float)imgWidth / (float)imgHeight > fraction ? PictureEditMode.EqualWidth : PictureEditMode.EqualHeight;
             if (mode == PictureEditMode.EqualWidth)
             {
                 size.Width = imgWidth;
@@ -790,7 +794,8 @@ namespace DownLoadPhoto
         public enum PictureEditMode
         {
             EqualWidth,
-            EqualHeight
+            EqualHeight,
+            DisortedCenter
         }
         #endregion
     }

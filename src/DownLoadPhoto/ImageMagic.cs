@@ -119,11 +119,11 @@ namespace DownLoadPhoto
                         // In WH mode both sides are non-zero, and ImageMagick still fits inside
                         // the box and keeps the ratio unless the geometry's IgnoreAspectRatio is
                         // set.
-                        MagickGeometry size = new MagickGeometry(resizeWidth, resizeHeight);
+                        MagickGeometry size = new MagickGeometry((uint)resizeWidth, (uint)resizeHeight);
                         image.Resize(size);
                         image.Format = MagickFormat.Jpeg;
                         // flag is used as the JPEG quality, normally 1 to 100.
-                        image.Quality = flag;
+                        image.Quality = (uint)flag;
                         // The destination is removed before writing so an existing file is
                         // replaced; when deletion fails, the exception is caught and the method
                         // returns false.
@@ -176,10 +176,10 @@ namespace DownLoadPhoto
                         0, 0, srcImage.Width, srcImage.Height, GraphicsUnit.Pixel, imgAttr);
                     }
                     //此方法顺利保存图片 
-                    using (MagickImage image = new MagickImage(bitmap))
+                    using (MagickImage image = FromBitmap(bitmap))
                     {
                         image.Format = MagickFormat.Jpeg;
-                        image.Quality = flag;
+                        image.Quality = (uint)flag;
                         if (isSetResolution)
                         {
                             image.Density = new Density(dpix, dpiy);
@@ -206,6 +206,19 @@ namespace DownLoadPhoto
         }
 
         /// <summary>
+        /// Magick.NET 14 has no MagickImage(Bitmap): the bitmap is handed over as PNG.
+        /// </summary>
+        internal static MagickImage FromBitmap(Image img)
+        {
+            using (MemoryStream ms = new MemoryStream())
+            {
+                img.Save(ms, ImageFormat.Png);
+                ms.Position = 0;
+                return new MagickImage(ms);
+            }
+        }
+
+        /// <summary>
         /// A quality of -1 keeps the quality that ImageMagick chooses itself. Any existing file at
         /// topic is overwritten without being deleted first.
         /// </summary>
@@ -215,7 +228,7 @@ namespace DownLoadPhoto
             {
                 image.Format = MagickFormat.Jpeg;
                 if (quality != -1)
-                    image.Quality = quality;
+                    image.Quality = (uint)quality;
                 image.Write(topic);
             }
         }
@@ -245,7 +258,7 @@ namespace DownLoadPhoto
             // A copy is made so that img stays owned by and usable for the caller. The copy is
             // disposed only when writing succeeds.
             Bitmap bmp = new Bitmap(img);
-            using (MagickImage image = new MagickImage(bmp))
+            using (MagickImage image = FromBitmap(bmp))
             {
                 image.Format = MagickFormat.Jpeg;
                 image.Quality = 100;
@@ -274,10 +287,10 @@ namespace DownLoadPhoto
         public void SaveJepgWithIM(System.Drawing.Image img, string destPath, int quality)
         {
             Bitmap bmp = new Bitmap(img);
-            using (MagickImage image = new MagickImage(bmp))
+            using (MagickImage image = FromBitmap(bmp))
             {
                 image.Format = MagickFormat.Jpeg;
-                image.Quality = quality;
+                image.Quality = (uint)quality;
                 if (File.Exists(destPath))
                     File.Delete(destPath);
                 image.Write(destPath);
@@ -294,10 +307,10 @@ namespace DownLoadPhoto
         {
             // Unlike the overloads above, this one takes ownership of bmp and disposes it after
             // writing, so the caller must not use it afterwards.
-            using (MagickImage image = new MagickImage(bmp))
+            using (MagickImage image = FromBitmap(bmp))
             {
                 image.Format = MagickFormat.Jpeg;
-                image.Quality = flag;
+                image.Quality = (uint)flag;
                 if (File.Exists(destPath))
                     File.Delete(destPath);
                 image.Write(destPath);

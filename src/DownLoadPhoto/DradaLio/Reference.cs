@@ -515,3 +515,45 @@ namespace DownLoadPhoto.DradaLio {
         void EditWithEditMode(string srcPath, string tagPath, int width, int height, bool backup, bool sharpen, string modetype);
     }
 }
+
+namespace DownLoadPhoto.DradaLio {
+    
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="Process", Namespace="http://schemas.datacontract.org/2004/07/DradaLioService")]
+    public partial class Process {
+    }
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="CompositeType", Namespace="http://schemas.datacontract.org/2004/07/DradaLioService")]
+    public partial class CompositeType {
+    }
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="ImageMerge", Namespace="http://schemas.datacontract.org/2004/07/DradaLioService")]
+    public partial class ImageMerge {
+    }
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="PhotoSizeType", Namespace="http://schemas.datacontract.org/2004/07/DradaLioService")]
+    public partial class PhotoSizeType {
+    }
+    
+    [System.Runtime.Serialization.DataContractAttribute(Name="PhotoNameType", Namespace="http://schemas.datacontract.org/2004/07/DradaLioService")]
+    public partial class PhotoNameType {
+    }
+    
+    /// <summary>
+    /// Client of the DradaLio image service; its endpoint comes from the host's App.config
+    /// (contract "DradaLio.IDradaLioService").
+    /// </summary>
+    public partial class DradaLioServiceClient : System.ServiceModel.ClientBase<DownLoadPhoto.DradaLio.IDradaLioService> {
+        
+        public DradaLioServiceClient() {
+        }
+        
+        public DownLoadPhoto.DradaLio.Process PhotoAddWaterMarkII(string sourceFile, string targetFile, string waterMarkFile, string waterMarkFileII, int width, int height, int maxSize) {
+            return base.Channel.PhotoAddWaterMarkII(sourceFile, targetFile, waterMarkFile, waterMarkFileII, width, height, maxSize);
+        }
+        
+        public string cutwholeimagepoint2(string filePath, int height, int width, int realLeftStart, int realTopStart, int changeWidth, int changeHeight, System.Guid guid, int fixpix) {
+            return base.Channel.cutwholeimagepoint2(filePath, height, width, realLeftStart, realTopStart, changeWidth, changeHeight, guid, fixpix);
+        }
+    }
+}
