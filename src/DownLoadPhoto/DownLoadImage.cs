@@ -2768,7 +2768,7 @@ namespace DownLoadPhoto
 
             left = (width - height) / 2;
             right = (width - height) / 2;
-            Bitmap img = new Bitmap(tempPath);
+            Bitmap img = new Bitmap(Path.GetFullPath(tempPath));
             Color sameColor;
            
             for (int i = left + 3; i >=0; i--)

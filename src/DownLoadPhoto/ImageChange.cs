@@ -109,11 +109,11 @@ namespace DownLoadPhoto
 
 
                 mGraphics.DrawImage(mImage,
-             new Rectangle(mx, my, mWidth, mHeight),
-    0,//原图X起始坐标
-    0,//原图y起始坐标
-    mImage.Width,//原图的宽
-    mImage.Height,//原图的高
+             new Rectangle(0, 0, mWidth, mHeight),
+    mx,//原图X起始坐标
+    my,//原图y起始坐标
+    ox,//原图的宽
+    oy,//原图的高
     System.Drawing.GraphicsUnit.Pixel,
     wrapMode);
 

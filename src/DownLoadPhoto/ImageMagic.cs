@@ -172,8 +172,8 @@ namespace DownLoadPhoto
                         // depend on how ImageMagick flattens them.
                         graphics.Clear(Color.Transparent);   
                         //将真正的图片画在画板对应的矩形区域上 
-                        graphics.DrawImage(srcImage, new Rectangle(x, y, resizeWidth, resizeHeight),
-                        0, 0, srcImage.Width, srcImage.Height, GraphicsUnit.Pixel, imgAttr);
+                        graphics.DrawImage(srcImage, new Rectangle(0, 0, resizeWidth, resizeHeight),
+                        x, y, srcImage.Width - 2 * x, srcImage.Height - 2 * y, GraphicsUnit.Pixel, imgAttr);
                     }
                     //此方法顺利保存图片 
                     using (MagickImage image = FromBitmap(bitmap))

@@ -1240,6 +1240,7 @@ namespace DownLoadPhoto
         /// </summary>
         private void SaveImage(System.Drawing.Image image, string destPath)
         {
+            destPath = Path.GetFullPath(destPath);
             string extension = Path.GetExtension(destPath);
 
             foreach (PictureFormat pictureFormat in _ListFormat)
