@@ -71,7 +71,7 @@ namespace DownLoadPhoto
             srcPath = GetExistsFileName(srcPath);
             if (!File.Exists(srcPath)) return;
             if (backup) BackupImage(srcPath);
-            using (Image img1 = Image.FromFile(srcPath))
+            using (Image img1 = Image.FromFile(Path.GetFullPath(srcPath)))
             {
                 using (Image image = CutAndResize(img1, width, height))
                 {
@@ -305,7 +305,7 @@ namespace DownLoadPhoto
         {
             // A backup goes into a "backup" folder next to the source and is written only once, so
             // the first original is kept.
-            string dirPath = Path.GetDirectoryName(srcPath);
+            string dirPath = Path.GetDirectoryName(Path.GetFullPath(srcPath));
             string fileName = Path.GetFileName(srcPath);
             string bakDir = Path.Combine(dirPath, "backup");
             string bakPath = Path.Combine(bakDir, fileName);
@@ -320,7 +320,7 @@ namespace DownLoadPhoto
         {
             string targer = targerfile;
             string targefilepath = System.IO.Path.GetFileName(targerfile);
-            string dir = System.IO.Path.GetDirectoryName(targerfile);
+            string dir = System.IO.Path.GetDirectoryName(Path.GetFullPath(targerfile));
             if (!System.IO.Directory.Exists(dir))
                 System.IO.Directory.CreateDirectory(dir);
             if (File.Exists(targer))

@@ -293,7 +293,7 @@ namespace DownLoadPhoto
                 image.Quality = (uint)quality;
                 if (File.Exists(destPath))
                     File.Delete(destPath);
-                image.Write(destPath);
+                image.Write(Path.GetFullPath(destPath));
             }
             bmp.Dispose();
             bmp = null;
