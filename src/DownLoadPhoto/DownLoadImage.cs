@@ -2628,7 +2628,7 @@ namespace DownLoadPhoto
             {
                 DownLoadPhoto.DradaLio.DradaLioServiceClient client = new DownLoadPhoto.DradaLio.DradaLioServiceClient();
                 Graphcutout personPicture = new Graphcutout();
-                System.Drawing.Bitmap bm = new System.Drawing.Bitmap(sourcefile);
+                System.Drawing.Bitmap bm = new System.Drawing.Bitmap(Path.GetFullPath(sourcefile));
                 personPicture.ReadPicPoint(bm);
                 Guid imageid = Guid.NewGuid();
                 int l = 0;

@@ -34,7 +34,7 @@ namespace DownLoadPhoto
         public bool Thumbnail(string sFile, string dFile, int height, int width, int flag, ImgThumbnailType type,int colorType=1)
         {
             //从文件加载原始图片
-            Image mImage = System.Drawing.Image.FromFile(sFile, true);
+            Image mImage = System.Drawing.Image.FromFile(Path.GetFullPath(sFile), true);
             //获取图片的类型
             ImageFormat tFormat = mImage.RawFormat;
             int mWidth = width;

@@ -157,7 +157,7 @@ namespace DownLoadPhoto
         private Image DrawWaterMark(Image image, string waterMarkFile, float w, float h)
         {
             Graphics g = Graphics.FromImage(image);
-            Bitmap watermarkImg = new Bitmap(waterMarkFile);
+            Bitmap watermarkImg = new Bitmap(Path.GetFullPath(waterMarkFile));
 
             DrawBitmap(g, watermarkImg,0,0,w,h);
             g.Dispose();
