@@ -131,6 +131,12 @@ public class ImageTests
 
         Assert.Equal(new Size(620, 496), Pictures.SizeOf(Path.Combine(dir, "a_0620_0496.jpg")));
         Assert.True(Pictures.Near(Color.Green, Pictures.Pixel(Path.Combine(dir, "a_0620_0496.jpg"), 300, 200)));
+
+        Assert.Equal(Path.Combine(dir, "b_0200_0160.jpg"), ProcessPhoto.Instance.PhotoEdit(src, Path.Combine(dir, "b"), 200, false));
+        Assert.Equal(new Size(200, 160), Pictures.SizeOf(Path.Combine(dir, "b_0200_0160.jpg")));
+        Assert.Equal("", ProcessPhoto.Instance.PhotoEdit(Path.Combine(dir, "missing.jpg"), Path.Combine(dir, "c"), 200, false));
+        ProcessPhoto.Instance.EditII(src, Path.Combine(dir, "ii.jpg"), 250, 250, false, false, ProcessPhoto.PictureEditMode.EqualHeight);
+        Assert.Equal(new Size(250, 200), Pictures.SizeOf(Path.Combine(dir, "ii.jpg")));
     }
 
     [Fact]
