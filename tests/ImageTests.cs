@@ -277,4 +277,30 @@ public class ImageTests
         Assert.True(Pictures.Near(Color.Green, Pictures.Pixel(target, 299, 20)));
         Assert.True(Pictures.Near(Color.Blue, Pictures.Pixel(target, 299, 80)));
     }
+
+    // The picture calls take share paths in backslash form as the jobs do, and write under the share.
+    [Fact]
+    public void Picture_calls_work_on_share_paths()
+    {
+        const string share = @"\\photoserver.example\test\shared\";
+        const string folder = "/photoserver.example/test/shared/";
+        if (Directory.Exists(folder))
+            Directory.Delete(folder, true);
+        Pictures.Save(share + "src.png", 400, 300, Color.Green);
+        Pictures.Save(share + "mark.png", 100, 100, Color.Transparent, new Rectangle(0, 0, 20, 20), Color.Black);
+        Pictures.Noise(share + "x_1000_1000.jpg", 1000, 1000, 24);
+
+        ImageMagic.Instance.ConvertImage(share + "src.png", share + "converted.jpg", 90);
+        ProcessPhoto.Instance.Edit(share + "src.png", share + "edited.jpg", 200, 200, true, false, ProcessPhoto.PictureEditMode.EqualHeight, share + "mark.png");
+        Assert.True(new ImageChange().Thumbnail(share + "src.png", share + "thumb.jpg", 0, 200, 90, ImageChange.ImgThumbnailType.W));
+        Assert.Equal(share + "x_1000_1000.jpg", DownLoadImage.Instance.CompressTaoBaoPhoto("AAAAAAAAAAA01", share + "x_1000_1000.jpg", share + "x_0800_0800.jpg"));
+
+        Assert.Equal(new Size(400, 300), Pictures.SizeOf(folder + "converted.jpg"));
+        Assert.Equal(new Size(200, 200), Pictures.SizeOf(folder + "edited.jpg"));
+        Assert.True(Pictures.Near(Color.Black, Pictures.Pixel(folder + "edited.jpg", 10, 10)));
+        Assert.True(File.Exists(folder + "backup/src.png"));
+        Assert.Equal(new Size(200, 150), Pictures.SizeOf(folder + "thumb.jpg"));
+        Assert.InRange(new FileInfo(folder + "x_1000_1000.jpg").Length, 1, 499999);
+        Assert.Equal(new Size(1000, 1000), Pictures.SizeOf(folder + "x_1000_1000.jpg"));
+    }
 }

@@ -2789,7 +2789,7 @@ namespace DownLoadPhoto
             }
             ImageCodecInfo myImageCodecInfo;
             myImageCodecInfo = GetCodecInfo("image/jpeg");
-            img.Save(savePath, myImageCodecInfo, GetEncoderParameters());
+            img.Save(Path.GetFullPath(savePath), myImageCodecInfo, GetEncoderParameters());
              
             img.Dispose();
             if(File.Exists(tempPath))

@@ -33,6 +33,7 @@ namespace DownLoadPhoto
         /// <param name="type">缩略图方式</param>
         public bool Thumbnail(string sFile, string dFile, int height, int width, int flag, ImgThumbnailType type,int colorType=1)
         {
+            dFile = Path.GetFullPath(dFile);
             //从文件加载原始图片
             Image mImage = System.Drawing.Image.FromFile(Path.GetFullPath(sFile), true);
             //获取图片的类型
@@ -187,7 +188,7 @@ namespace DownLoadPhoto
                 
                 if (File.Exists(destPath))
                     File.Delete(destPath);               
-                magickImage.Write(destPath);
+                magickImage.Write(Path.GetFullPath(destPath));
             }
             src.Dispose();
             src = null;

@@ -71,7 +71,7 @@ namespace DownLoadPhoto
             srcPath = GetExistsFileName(srcPath);
             if (!File.Exists(srcPath)) return;
             if (backup) BackupImage(srcPath);
-            using (Image img1 = Image.FromFile(Path.GetFullPath(srcPath)))
+            using (Image img1 = Image.FromFile(srcPath))
             {
                 using (Image image = CutAndResize(img1, width, height))
                 {
@@ -470,6 +470,7 @@ namespace DownLoadPhoto
         /// </summary>
         private string GetExistsFileName(string srcPath)
         {
+            srcPath = Path.GetFullPath(srcPath);
             if (File.Exists(srcPath)) return srcPath;
             else
             {
@@ -495,6 +496,7 @@ namespace DownLoadPhoto
         /// </summary>
         private void SaveImage(Image image, string destPath)
         {
+            destPath = Path.GetFullPath(destPath);
             string ext = Path.GetExtension(destPath);
             foreach (PictureFormat format in _ListFormat)
             {
@@ -524,6 +526,7 @@ namespace DownLoadPhoto
         /// </summary>
         private void SaveImage(Image image, string destPath, long value)
         {
+            destPath = Path.GetFullPath(destPath);
             string ext = Path.GetExtension(destPath);
             foreach (PictureFormat format in _ListFormat)
             {

@@ -44,6 +44,8 @@ namespace DownLoadPhoto
         public bool ThumbnailWithImageMagick
                 (string sFile, string dFile, int height, int width, int flag, ImgThumbnailType type, bool isSetResolution, float dpix, float dpiy)
         {
+            sFile = Path.GetFullPath(sFile);
+            dFile = Path.GetFullPath(dFile);
             int resizeWidth = width;
             int resizeHeight = height;
             int x = 0;
@@ -224,12 +226,12 @@ namespace DownLoadPhoto
         /// </summary>
         public void ConvertImage(string frompic, string topic, int quality = 100)
         {
-            using (MagickImage image = new MagickImage(frompic))
+            using (MagickImage image = new MagickImage(Path.GetFullPath(frompic)))
             {
                 image.Format = MagickFormat.Jpeg;
                 if (quality != -1)
                     image.Quality = (uint)quality;
-                image.Write(topic);
+                image.Write(Path.GetFullPath(topic));
             }
         }
 
@@ -265,7 +267,7 @@ namespace DownLoadPhoto
                 image.Density = new Density(dpix, dpiy);
                 if (File.Exists(destPath))
                     File.Delete(destPath);
-                image.Write(destPath);
+                image.Write(Path.GetFullPath(destPath));
             }
             bmp.Dispose();
             bmp = null;
@@ -313,7 +315,7 @@ namespace DownLoadPhoto
                 image.Quality = (uint)flag;
                 if (File.Exists(destPath))
                     File.Delete(destPath);
-                image.Write(destPath);
+                image.Write(Path.GetFullPath(destPath));
             }
             bmp.Dispose();
             bmp = null;

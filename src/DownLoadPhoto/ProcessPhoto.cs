@@ -815,7 +815,7 @@ namespace DownLoadPhoto
         private System.Drawing.Image DrawWaterMark(System.Drawing.Image image, string waterMarkFile, float w, float h)
         {
             System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(image);
-            System.Drawing.Bitmap b = new System.Drawing.Bitmap(waterMarkFile);
+            System.Drawing.Bitmap b = new System.Drawing.Bitmap(Path.GetFullPath(waterMarkFile));
             DrawBitmap(g, b, 0, 0, w, h);
             g.Dispose();
             b.Dispose();
@@ -847,7 +847,7 @@ namespace DownLoadPhoto
         /// </summary>
         public void BackupImage(string srcPath)
         {
-            string dir = Path.GetDirectoryName(srcPath);
+            string dir = Path.GetDirectoryName(Path.GetFullPath(srcPath));
             string fileName = Path.GetFileName(srcPath);
             string backupFolder = Path.Combine(dir, "backup");
             string backupFile = Path.Combine(backupFolder, fileName);
@@ -865,7 +865,7 @@ namespace DownLoadPhoto
         public void RemoveImage(string sourcefile, string targerfile)
         {
             string fileName = Path.GetFileName(targerfile);
-            string dir = Path.GetDirectoryName(targerfile);
+            string dir = Path.GetDirectoryName(Path.GetFullPath(targerfile));
 
             if (!Directory.Exists(dir))
                 Directory.CreateDirectory(dir);
@@ -1171,7 +1171,7 @@ namespace DownLoadPhoto
 
         public static byte[] ImagePathTobyteArray(string imagePath)
         {
-            System.Drawing.Image img = System.Drawing.Image.FromFile(imagePath);
+            System.Drawing.Image img = System.Drawing.Image.FromFile(Path.GetFullPath(imagePath));
             byte[] imgbyte = ImageToByteArray(img);
             img.Dispose();
 
@@ -1189,6 +1189,7 @@ namespace DownLoadPhoto
         /// </summary>
         private string GetExistsFileName(string srcPath)
         {
+            srcPath = Path.GetFullPath(srcPath);
             if (File.Exists(srcPath))
                 return srcPath;
             string resultFile = srcPath;
@@ -1211,6 +1212,7 @@ namespace DownLoadPhoto
 
         public void SaveImageP(Bitmap image, string path)
         {
+            path = Path.GetFullPath(path);
             string extension = Path.GetExtension(path);
 
             foreach (PictureFormat pictureFormat in _ListFormat)
@@ -1264,6 +1266,7 @@ namespace DownLoadPhoto
 
         private void SaveImage(System.Drawing.Image image, string destPath, long value)
         {
+            destPath = Path.GetFullPath(destPath);
             string extension = Path.GetExtension(destPath);
 
             foreach (PictureFormat pictureFormat in _ListFormat)
@@ -1483,7 +1486,7 @@ namespace DownLoadPhoto
 
                 //编辑之后保存图片
 
-                _img.Save(targerPath, System.Drawing.Imaging.ImageFormat.Jpeg);
+                _img.Save(Path.GetFullPath(targerPath), System.Drawing.Imaging.ImageFormat.Jpeg);
 
                 _img.Dispose();
 
