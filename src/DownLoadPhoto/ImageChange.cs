@@ -33,9 +33,10 @@ namespace DownLoadPhoto
         /// <param name="type">缩略图方式</param>
         public bool Thumbnail(string sFile, string dFile, int height, int width, int flag, ImgThumbnailType type,int colorType=1)
         {
+            sFile = Path.GetFullPath(sFile);
             dFile = Path.GetFullPath(dFile);
             //从文件加载原始图片
-            Image mImage = System.Drawing.Image.FromFile(Path.GetFullPath(sFile), true);
+            Image mImage = System.Drawing.Image.FromFile(sFile, true);
             //获取图片的类型
             ImageFormat tFormat = mImage.RawFormat;
             int mWidth = width;
