@@ -80,7 +80,7 @@ public class ChannelTests
         AssertMarked(result, 800, 800, true);
 
         string tall = Photo("CHANNEL000401", "01_1_2_1_0800_1000.jpg", 800, 1000, "750", "TAOBAO", "Y");
-        _jobs.GenTaobaoPhoto("CHANNEL000401", tall, 750, 1000, 4, true);
+        Assert.Equal(Folder + "CHANNEL000401/TAOBAO_4II_0750_1000.jpg", _jobs.GenTaobaoPhoto("CHANNEL000401", tall, 750, 1000, 4, true));
         AssertMarked(Folder + "CHANNEL000401/TAOBAO_4II_0750_1000.jpg", 750, 1000, true);
     }
 
@@ -121,6 +121,10 @@ public class ChannelTests
         Assert.Equal(Folder + "CHANNEL0008/TBC2C_2_0500_0500.jpg", _jobs.GenTaobaoC2CPhoto("CHANNEL0008", small, 500, 500, 2, true));
         AssertMarked(Folder + "CHANNEL0008/TBC2C_2_0500_0500.jpg", 500, 500, true);
         Assert.False(File.Exists(Folder + "CHANNEL0008/TBC2C_2_0500_0500_1.jpg"));
+
+        string poster = Photo("CHANNEL0009", "SS_0800_1200.jpg", 800, 1200, "1200", "TBC2C", "N");
+        Assert.Equal(Folder + "CHANNEL0009/SS_0800_1200_B2C.JPG", _jobs.GenTaobaoC2CPhoto("CHANNEL0009", poster, 800, 1200, 3, true));
+        AssertMarked(Folder + "CHANNEL0009/SS_0800_1200_B2C.JPG", 800, 1200, false);
     }
 
     // Job 8

@@ -69,6 +69,12 @@ public class DatabaseJobTests
         StandIns.Sql("delete from photosource");
         byte[] photo = Jpeg(80, 100, Color.Red);
         StandIns.Sql("insert into photosource (simage, sistyl, siview, imname, imphot, modifydate) values (@p0, 'DLOADSTY001', 'a', 'XX_2_1_1_0800_1000.jpg', @p1, @p2)", Guid.NewGuid().ToString(), photo, DateTime.Now);
+        // Older, longer files at both places are replaced whole.
+        foreach (string old in new[] { Product + "DLOADSTY001/XX_2_1_1_0800_1000.jpg", Source + "DLOADSTY001/PHCOLRXXa61.JPG" })
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(old));
+            File.WriteAllBytes(old, new byte[photo.Length * 2]);
+        }
 
         _jobs.Read();
 
@@ -211,12 +217,14 @@ public class DatabaseJobTests
     {
         StandIns.Sql("insert into poster (styleid, path) values ('POSTERS0001', 'old')");
         Pictures.Save(Source + "POSTERS0001/SEAL1.jpg", 1000, 500, Color.Red);
+        Pictures.Save(Source + "POSTERS0001/SEAL'2.jpg", 1000, 500, Color.Red);
 
         _jobs.ReadPosterInFS("POSTERS0001");
 
         foreach (int w in new[] { 720, 700, 930, 750, 740 })
             Assert.Equal(new Size(w, w / 2), Pictures.SizeOf(Product + "POSTERS0001/SEAL1_0" + w + "_0" + (w / 2) + ".jpg"));
         Assert.Equal(0, StandIns.Sql("select * from poster where styleid = 'POSTERS0001'").Rows.Count);
+        Assert.Equal(1, StandIns.Sql("select * from uploadtomall where action = 'delete' and path like '%POSTERS0001%SEAL''2'").Rows.Count);
     }
 
     // Job 9

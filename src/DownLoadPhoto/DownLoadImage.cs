@@ -154,12 +154,12 @@ namespace DownLoadPhoto
                 {
                     Directory.CreateDirectory(tagPath);
                 }
-                using (FileStream fs = new FileStream(tagPath + filename, FileMode.OpenOrCreate, FileAccess.Write)) {
+                using (FileStream fs = new FileStream(tagPath + filename, FileMode.Create, FileAccess.Write)) {
                     fs.Write(bytme, 0, upbite + 1);
                 }
                 PhotoProperty photo = analysisPhotoName(filename, styleID);
 
-                using (FileStream fs = new FileStream(photo.backupFile, FileMode.OpenOrCreate, FileAccess.Write))
+                using (FileStream fs = new FileStream(photo.backupFile, FileMode.Create, FileAccess.Write))
                 {
                     fs.Write(bytme, 0, upbite + 1);
                 } 
@@ -423,7 +423,7 @@ namespace DownLoadPhoto
                     }
                     catch (Exception error)
                     {
-                        DBClient.NonQuery(String.Format("photoSaveLog '{0}',N'{1}'", str, error.Message), eshopConn);
+                        ExecuteProcedure("photoSaveLog", str, error.Message);
                     }
                 }
             }
@@ -455,7 +455,7 @@ namespace DownLoadPhoto
                 {
                     Directory.CreateDirectory(targetpath);
                 }
-                using (FileStream fs = new FileStream(tagPath + filename, FileMode.OpenOrCreate, FileAccess.Write))
+                using (FileStream fs = new FileStream(tagPath + filename, FileMode.Create, FileAccess.Write))
                 {
                     fs.Write(bytme, 0, upbite + 1);
                 }
@@ -467,14 +467,15 @@ namespace DownLoadPhoto
                     {
                         GenPhotoOtherSize(styleID, tagPath, filename, FileName, false, false, false);
                     }
-                    catch (Exception)
+                    catch (Exception error)
                     {
+                        ExecuteProcedure("photoSaveLog", styleID + "--" + filename, error.Message);
                     }
                 }
                 else
                 {
                     //复制图片到共享目录
-                    using (FileStream fs = new FileStream(targetpath + filename, FileMode.OpenOrCreate, FileAccess.Write))
+                    using (FileStream fs = new FileStream(targetpath + filename, FileMode.Create, FileAccess.Write))
                     {
                         fs.Write(bytme, 0, upbite + 1);
                     }
@@ -1632,6 +1633,7 @@ namespace DownLoadPhoto
                         }
                         catch (Exception error)
                         {
+                            image.Dispose();
                             ExecuteProcedure("photoSaveLog", fi.FullName, error.Message);
                         }
                     }
@@ -1772,7 +1774,7 @@ namespace DownLoadPhoto
                                     client.PhotoAddWaterMarkII(target, temp, taobaoPath, otherwater750, 750, 1000, 512);
                                 }
                                 File.Delete(target);
-                                result = Path.Combine(fi.DirectoryName, "TAOBAO_" + sort + "_0750_1000.jpg");
+                                result = temp;
                             }
                             else
                             {
@@ -1931,7 +1933,7 @@ namespace DownLoadPhoto
                                     client.PhotoAddWaterMarkII(target, temp, taobaoPath, otherwater750, 750, 1000, 512);
                                 }
                                 File.Delete(target);
-                                result = Path.Combine(fi.DirectoryName, "TAOBAO_" + sort + "_0750_1000.jpg");
+                                result = temp;
                             }
                             else
                             {
@@ -1999,7 +2001,7 @@ namespace DownLoadPhoto
                 {
                     string saveFilePathIII = Path.Combine(fi.DirectoryName, "SS_0800_1200II.JPG");
                     if (tbsplitstyle.Length > 0)
-                        saveFilePathIII.Replace(".JPG","_SP.JPG");
+                        saveFilePathIII = saveFilePathIII.Replace(".JPG","_SP.JPG");
                     fi.Refresh();
                     int q = 95;
                     while ((fi.Length >= 500000) && (q > 80))
@@ -2008,6 +2010,7 @@ namespace DownLoadPhoto
                         q = q - 2;
                         File.Delete(sourcefile);
                         File.Move(saveFilePathIII, sourcefile);
+                        fi.Refresh();
                     }
                 }
                 return result;
@@ -2302,8 +2305,10 @@ namespace DownLoadPhoto
                             {
                                 string source = fi.FullName.Replace("_0500_0500.jpg", "_0800_0800_B2C.jpg");
                                 string target = Path.Combine(fi.DirectoryName, site + "_" + sort + "_0800_0800.jpg");
-                                DownLoadPhoto.DradaLio.DradaLioServiceClient client = new DownLoadPhoto.DradaLio.DradaLioServiceClient();
-                                client.PhotoAddWaterMarkII(source, target, taobaoPath, otherwater500, 800, 800, 512);
+                                using (DownLoadPhoto.DradaLio.DradaLioServiceClient client = new DownLoadPhoto.DradaLio.DradaLioServiceClient())
+                                {
+                                    client.PhotoAddWaterMarkII(source, target, taobaoPath, otherwater500, 800, 800, 512);
+                                }
                                 result = Path.Combine(fi.DirectoryName, site + "_" + sort + "_0800_0800.jpg");
                             }
                             else
@@ -2320,8 +2325,10 @@ namespace DownLoadPhoto
                                 string siteFilePath = Path.Combine(fi.DirectoryName, "SS_0800_1200_" + site + ".JPG");
                                 if (useLogo)
                                 {
-                                    DownLoadPhoto.DradaLio.DradaLioServiceClient client = new DownLoadPhoto.DradaLio.DradaLioServiceClient();
-                                    client.PhotoAddWaterMarkII(fi.FullName, siteFilePath, taobaoPath, otherwater1200, 800, 1200, 512);
+                                    using (DownLoadPhoto.DradaLio.DradaLioServiceClient client = new DownLoadPhoto.DradaLio.DradaLioServiceClient())
+                                    {
+                                        client.PhotoAddWaterMarkII(fi.FullName, siteFilePath, taobaoPath, otherwater1200, 800, 1200, 512);
+                                    }
                                     result = siteFilePath;
                                 }
                                 else
@@ -2343,8 +2350,10 @@ namespace DownLoadPhoto
                                 if (useLogo)
                                 {
                                     string target = Path.Combine(fi.DirectoryName, site + "_" + sort + "_0800_0800.jpg");
-                                    DownLoadPhoto.DradaLio.DradaLioServiceClient client = new DownLoadPhoto.DradaLio.DradaLioServiceClient();
-                                    client.PhotoAddWaterMarkII(fi.FullName, target, taobaoPath, otherwater800, width, height, 512);
+                                    using (DownLoadPhoto.DradaLio.DradaLioServiceClient client = new DownLoadPhoto.DradaLio.DradaLioServiceClient())
+                                    {
+                                        client.PhotoAddWaterMarkII(fi.FullName, target, taobaoPath, otherwater800, width, height, 512);
+                                    }
                                 }
                                 else
                                 {
@@ -2368,8 +2377,10 @@ namespace DownLoadPhoto
                             {
                                 string source = fi.FullName.Replace("_1000_1000.jpg", "_0800_0800_B2C.jpg");
                                 string target = Path.Combine(fi.DirectoryName, site + "_" + sort + "_0800_0800.jpg");
-                                DownLoadPhoto.DradaLio.DradaLioServiceClient client = new DownLoadPhoto.DradaLio.DradaLioServiceClient();
-                                client.PhotoAddWaterMarkII(source, target, taobaoPath, otherwater500, 800, 800, 512);
+                                using (DownLoadPhoto.DradaLio.DradaLioServiceClient client = new DownLoadPhoto.DradaLio.DradaLioServiceClient())
+                                {
+                                    client.PhotoAddWaterMarkII(source, target, taobaoPath, otherwater500, 800, 800, 512);
+                                }
                                 result = Path.Combine(fi.DirectoryName, site + "_" + sort + "_0800_0800.jpg");
                             }
                             else
@@ -2412,6 +2423,8 @@ namespace DownLoadPhoto
                                     ImageChange img1 = new ImageChange();
                                     img1.Thumbnail(source, saveFilePathIII, 1200, 800, 90, ImageChange.ImgThumbnailType.H, 1);
                                 }
+                                else
+                                    File.Copy(source, saveFilePathIII, true);
                                 result = Path.Combine(fi.DirectoryName, "SS_0800_1200_B2C.JPG");
                             }
                             else
@@ -2529,6 +2542,11 @@ namespace DownLoadPhoto
                                     img1.Thumbnail(saveFilePathII, saveFilePathIII, 1200, 800, 90, ImageChange.ImgThumbnailType.H, 1);
                                     File.Delete(saveFilePathII);
                                 }
+                                else
+                                {
+                                    File.Delete(saveFilePathIII);
+                                    File.Move(saveFilePathII, saveFilePathIII);
+                                }
 
                                 result = Path.Combine(fi.DirectoryName, "SS_0800_1200_B2C.JPG");
                             }
@@ -2640,6 +2658,7 @@ namespace DownLoadPhoto
                 t = personPicture.Top.Y - 4;
                 substractheight = personPicture.Bottom.Y - personPicture.Top.Y+8;
                 client.cutwholeimagepoint2(sourcefile, substractheight, substractwidth, l, t, width, height, imageid, 3);
+                client.Close();
 
                 resultPic = Path.Combine(fi.DirectoryName, site + "_SOURCE_"  + sort + "_0800_0800.jpg");
                 string newPicPath = @"\\photoserver.example\e-shop\photostemp\" + imageid + ".jpg";
@@ -2742,11 +2761,11 @@ namespace DownLoadPhoto
         }
         private void Processphoto_UploadToMall_unused(int channel, string filepath, string url)
         {
-            DBClient.NonQuery(String.Format("Processphoto_UploadToMall {0},'{1}','{2}'",channel, filepath, url), eshopConn);   
+            ExecuteProcedure("Processphoto_UploadToMall", channel, filepath, url);   
         }
         private void Processphoto_UploadToMall_delete(int channel, string filepath, string url)
         {
-            DBClient.NonQuery(String.Format("Processphoto_UploadToMall_delete {0},'{1}','{2}'", channel, filepath, url), eshopConn);
+            ExecuteProcedure("Processphoto_UploadToMall_delete", channel, filepath, url);
         }
         #endregion
         #region 处理图片编辑
