@@ -87,7 +87,7 @@ public class ImageTests
         using (Image w = Image.FromFile(Path.Combine(dir, "w.jpg")))
             Assert.Equal(150, w.HorizontalResolution, 0);
         Assert.True(im.ThumbnailWithImageMagick(src, Path.Combine(dir, "wh.jpg"), 200, 200, 90, ImageMagic.ImgThumbnailType.WH, false, 0, 0));
-        Assert.Equal(new Size(200, 150), Pictures.SizeOf(Path.Combine(dir, "wh.jpg")));
+        Assert.Equal(new Size(200, 200), Pictures.SizeOf(Path.Combine(dir, "wh.jpg")));
         Assert.True(im.ThumbnailWithImageMagick(src, Path.Combine(dir, "cut.jpg"), 100, 100, 90, ImageMagic.ImgThumbnailType.Cut, false, 0, 0));
         Assert.Equal(new Size(100, 100), Pictures.SizeOf(Path.Combine(dir, "cut.jpg")));
         Assert.True(Pictures.Near(Color.Blue, Pictures.Pixel(Path.Combine(dir, "cut.jpg"), 50, 50)));
@@ -137,6 +137,8 @@ public class ImageTests
         Assert.Equal("", ProcessPhoto.Instance.PhotoEdit(Path.Combine(dir, "missing.jpg"), Path.Combine(dir, "c"), 200, false));
         ProcessPhoto.Instance.EditII(src, Path.Combine(dir, "ii.jpg"), 250, 250, false, false, ProcessPhoto.PictureEditMode.EqualHeight);
         Assert.Equal(new Size(250, 200), Pictures.SizeOf(Path.Combine(dir, "ii.jpg")));
+        ProcessPhoto.Instance.EditII(src, Path.Combine(dir, "same.jpg"), 1000, 800, false, false, "mark.png");
+        Assert.Equal(new Size(1000, 800), Pictures.SizeOf(Path.Combine(dir, "same.jpg")));
     }
 
     [Fact]
@@ -219,6 +221,13 @@ public class ImageTests
         Assert.Equal(new Size(100, 100), Pictures.SizeOf(Path.Combine(dir, "out.jpg")));
         Assert.True(Pictures.Near(Color.Blue, Pictures.Pixel(Path.Combine(dir, "out.jpg"), 20, 50)));
         Assert.True(Pictures.Near(Color.Red, Pictures.Pixel(Path.Combine(dir, "out.jpg"), 80, 50)));
+
+        // A target wider than the source is cut from its centre too, with no side bands.
+        string square = Pictures.Save(Path.Combine(dir, "square.jpg"), 100, 100, Color.Red);
+        new ImageEditorNew().Edit(square, Path.Combine(dir, "wide.jpg"), 200, 100, false);
+        ProcessPhoto.Instance.Edit(square, Path.Combine(dir, "wide2.jpg"), 200, 100, false);
+        foreach (string wide in new[] { "wide.jpg", "wide2.jpg" })
+            Assert.True(Pictures.Near(Color.Red, Pictures.Pixel(Path.Combine(dir, wide), 5, 50)), wide);
     }
 
     [Fact]

@@ -193,6 +193,7 @@ namespace DownLoadPhoto
             }
             src.Dispose();
             src = null;
+            dst.Dispose();
         }
     }
 }

@@ -55,6 +55,7 @@ namespace DownLoadPhoto
             {
                 using (Image image = CutAndResize(img1, width, height))
                 {
+                    img1.Dispose();
                     SaveImage(image, srcPath);
                 }
             }
@@ -552,7 +553,7 @@ namespace DownLoadPhoto
         }
         /// <summary>
         /// Crops a centred region with the target aspect, then scales it to width by height.
-        /// Same-size input comes back as a clone.
+        /// Same-size input comes back as a clone; any other input is disposed here.
         /// </summary>
         private Image CutAndResize(Image image, int width, int height)
         {
@@ -562,7 +563,7 @@ namespace DownLoadPhoto
                 return re;
             }
             //获取裁图片的位置和规格
-            Size size = CalculateSize(image.Width, image.Height, width, height, PictureEditMode.EqualHeight);
+            Size size = CalculateSize(image.Width, image.Height, width, height, (float)image.Width / image.Height > (float)width / height ? PictureEditMode.EqualHeight : PictureEditMode.EqualWidth);
             Size pix = Size.Empty;
             pix = size;
             Image result = null;
@@ -570,7 +571,6 @@ namespace DownLoadPhoto
             if (((float)image.Width / (float)image.Height) == ((float)width / (float)height))
             {
                 result = Resize(image, width, height);
-                // Only this branch disposes the input image.
                 image.Dispose();
             }
             else
@@ -580,6 +580,7 @@ namespace DownLoadPhoto
                     result = Resize(image1, width, height);
                     image1.Dispose();
                 }
+                image.Dispose();
             }
             return result;
         }

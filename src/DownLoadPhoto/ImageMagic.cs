@@ -118,10 +118,10 @@ namespace DownLoadPhoto
                 {
                     using (MagickImage image = new MagickImage(srcPhoto))
                     {
-                        // In WH mode both sides are non-zero, and ImageMagick still fits inside
-                        // the box and keeps the ratio unless the geometry's IgnoreAspectRatio is
-                        // set.
+                        // In WH mode both sides are non-zero and the picture is stretched to
+                        // them; W and H keep the ratio.
                         MagickGeometry size = new MagickGeometry((uint)resizeWidth, (uint)resizeHeight);
+                        size.IgnoreAspectRatio = type == ImgThumbnailType.WH;
                         image.Resize(size);
                         image.Format = MagickFormat.Jpeg;
                         // flag is used as the JPEG quality, normally 1 to 100.
@@ -176,6 +176,7 @@ namespace DownLoadPhoto
                         //将真正的图片画在画板对应的矩形区域上 
                         graphics.DrawImage(srcImage, new Rectangle(0, 0, resizeWidth, resizeHeight),
                         x, y, srcImage.Width - 2 * x, srcImage.Height - 2 * y, GraphicsUnit.Pixel, imgAttr);
+                        imgAttr.Dispose();
                     }
                     //此方法顺利保存图片 
                     using (MagickImage image = FromBitmap(bitmap))

@@ -337,6 +337,7 @@ namespace DownLoadPhoto
             {
                 using (System.Drawing.Image resultImg = CutAndResize(srcImg, width, height))
                 {
+                    srcImg.Dispose();
                     SaveImage(resultImg, srcPath);
                 }
             }
@@ -836,6 +837,7 @@ namespace DownLoadPhoto
             imgAtt.SetRemapTable(imgMap);
             System.Drawing.Rectangle rect = new System.Drawing.Rectangle((int)x, (int)y, (int)w, (int)h);
             g.DrawImage(img, rect, 0, 0, img.Width, img.Height, System.Drawing.GraphicsUnit.Pixel, imgAtt);
+            imgAtt.Dispose();
 
         }
 
@@ -1098,6 +1100,7 @@ namespace DownLoadPhoto
             }
 
             SaveImage(tempImg, picPath);
+            tempImg.Dispose();
         }
 
         /// <summary>
@@ -1123,6 +1126,7 @@ namespace DownLoadPhoto
                 Directory.CreateDirectory(filePath + packageGroup + "\\" + packageID + "\\SEL\\");
 
             SaveImage(tempImg, picPath);
+            tempImg.Dispose();
         }
 
         public void SaveImageToFile(System.Drawing.Image img, string filePath, string fileName, string styleID)
@@ -1289,8 +1293,9 @@ namespace DownLoadPhoto
         }
 
         /// <summary>
-        /// Crops to the target aspect ratio, keeping full source height and centring horizontally,
-        /// then resizes. Example: 1000x800 to 500x500 crops 800x800 from x = 100, then scales down.
+        /// Crops to the target aspect ratio, keeping the full source height when the source is wider
+        /// (else the full width) and centring, then resizes. Example: 1000x800 to 500x500 crops
+        /// 800x800 from x = 100, then scales down.
         /// A size-identical input is cloned so callers can dispose result and source independently.
         /// </summary>
         private System.Drawing.Image CutAndResize(System.Drawing.Image image, int width, int height)
@@ -1301,7 +1306,7 @@ namespace DownLoadPhoto
                 return result;
             }
 
-            Size cutsize = CalculateSize(image.Width, image.Height, width, height, PictureEditMode.EqualHeight);
+            Size cutsize = CalculateSize(image.Width, image.Height, width, height, (float)image.Width / image.Height > (float)width / height ? PictureEditMode.EqualHeight : PictureEditMode.EqualWidth);
             Size size = Size.Empty;
             size = cutsize;
             System.Drawing.Image result_ = null;
@@ -1322,8 +1327,8 @@ namespace DownLoadPhoto
         }
 
         /// <summary>
-        /// Returns the source path when no resize is needed and null otherwise; the loaded image is
-        /// not disposed on the early return.
+        /// Returns the source path when no resize is needed and null otherwise; either way the
+        /// target is written and the loaded image disposed.
         /// </summary>
         private string CutAndResizeStr(string sourctpath, string targerpath, int width, int height, bool sharpen)
         {
@@ -1331,10 +1336,11 @@ namespace DownLoadPhoto
 
             if (image.Width == width && image.Height == height)
             {
+                ReducedImageStr(width, height, image, targerpath, sharpen);
                 return sourctpath;
             }
 
-            Size cutsize = CalculateSize(image.Width, image.Height, width, height, PictureEditMode.EqualHeight);
+            Size cutsize = CalculateSize(image.Width, image.Height, width, height, (float)image.Width / image.Height > (float)width / height ? PictureEditMode.EqualHeight : PictureEditMode.EqualWidth);
             Size size = Size.Empty;
             size = cutsize;
             string result_ = null;
@@ -1349,6 +1355,7 @@ namespace DownLoadPhoto
                 {
                     ReducedImageStr(width, height, cutImg, targerpath, sharpen);
                 }
+                image.Dispose();
             }
 
             return result_;
@@ -1497,6 +1504,7 @@ namespace DownLoadPhoto
             {
                 _img.Dispose();
                 sourceImage_index.Dispose();
+                throw;
             }
         }
 
