@@ -125,6 +125,12 @@ public class ChannelTests
         string poster = Photo("CHANNEL0009", "SS_0800_1200.jpg", 800, 1200, "1200", "TBC2C", "N");
         Assert.Equal(Folder + "CHANNEL0009/SS_0800_1200_B2C.JPG", _jobs.GenTaobaoC2CPhoto("CHANNEL0009", poster, 800, 1200, 3, true));
         AssertMarked(Folder + "CHANNEL0009/SS_0800_1200_B2C.JPG", 800, 1200, false);
+
+        // Without a watermark row a small 800x1200 source is copied to the B2C file, which is left whole as a source.
+        string unmarked = Photo("CHANNEL0010", "SS_0800_1200.jpg", 800, 1200, "1200", "TBC2C", null);
+        Assert.Equal(Folder + "CHANNEL0010/SS_0800_1200_B2C.JPG", _jobs.GenTBC2CPhoto("CHANNEL0010", unmarked, 800, 1200, 9, true));
+        Assert.Equal(Folder + "CHANNEL0010/SS_0800_1200_B2C.JPG", _jobs.GenTBC2CPhoto("CHANNEL0010", Share + @"CHANNEL0010\SS_0800_1200_B2C.JPG", 800, 1200, 9, true));
+        Assert.Equal(new Size(800, 1200), Pictures.SizeOf(Folder + "CHANNEL0010/SS_0800_1200_B2C.JPG"));
     }
 
     // Job 8

@@ -2423,7 +2423,7 @@ namespace DownLoadPhoto
                                     ImageChange img1 = new ImageChange();
                                     img1.Thumbnail(source, saveFilePathIII, 1200, 800, 90, ImageChange.ImgThumbnailType.H, 1);
                                 }
-                                else
+                                else if (source.ToUpper() != saveFilePathIII.ToUpper())
                                     File.Copy(source, saveFilePathIII, true);
                                 result = Path.Combine(fi.DirectoryName, "SS_0800_1200_B2C.JPG");
                             }
