@@ -253,8 +253,8 @@ namespace DownLoadPhoto
                 var sql = "select * from esmesk where substring(esskun,1,11) = @styleId and substring(esskun,12,2) = @colorId and esstat<>1";
                 using (SqlDataAdapter da = new SqlDataAdapter(sql, cn))
                 {
-                    da.SelectCommand.Parameters.AddWithValue("@styleId", (object)styleId ?? string.Empty);
-                    da.SelectCommand.Parameters.AddWithValue("@colorId", (object)colorId ?? string.Empty);
+                    da.SelectCommand.Parameters.AddWithValue("@styleId", styleId ?? string.Empty);
+                    da.SelectCommand.Parameters.AddWithValue("@colorId", colorId ?? string.Empty);
                     da.Fill(dt);
                 }
             }
@@ -510,7 +510,7 @@ namespace DownLoadPhoto
             colorCode = noPhotoTypeFile.Substring(6, 2);
             photoID = noPhotoTypeFile.Substring(8, 1).ToUpper();
             oldside = char.Parse(photoID);
-            sideid = (int)oldside;
+            sideid = oldside;
             if (sideid >= 48 && sideid <= 57)
             {
                 sideName = photoID;
@@ -905,7 +905,7 @@ namespace DownLoadPhoto
                             photoID = noPhotoTypeFile.Substring(8, 1).ToUpper();
                             eaStyleId = string.Empty;
                             oldside = char.Parse(photoID);
-                            sideid = (int)oldside;
+                            sideid = oldside;
                             pStyleFolderSECOND = string.Empty;
                             pStyleFolder = string.Empty;
                             checkStyle = true;

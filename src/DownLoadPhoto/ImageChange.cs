@@ -179,7 +179,6 @@ namespace DownLoadPhoto
         /// </summary>
         public void SaveJepgWithIM(Image img, string destPath, int quality)
         {
-            Bitmap dst = new Bitmap(img.Width, img.Height);
             Bitmap src = new Bitmap(img);
 
             using (MagickImage magickImage = ImageMagic.FromBitmap(src))
@@ -193,7 +192,6 @@ namespace DownLoadPhoto
             }
             src.Dispose();
             src = null;
-            dst.Dispose();
         }
     }
 }

@@ -319,14 +319,12 @@ namespace DownLoadPhoto
         /// </summary>
         public void RemoveImage(string sourcefile, string targerfile)
         {
-            string targer = targerfile;
-            string targefilepath = System.IO.Path.GetFileName(targerfile);
             string dir = System.IO.Path.GetDirectoryName(Path.GetFullPath(targerfile));
             if (!System.IO.Directory.Exists(dir))
                 System.IO.Directory.CreateDirectory(dir);
-            if (File.Exists(targer))
-                File.Delete(targer);
-            File.Move(sourcefile, targer);
+            if (File.Exists(targerfile))
+                File.Delete(targerfile);
+            File.Move(sourcefile, targerfile);
         }
         /// <summary>
         /// 该滤镜用于锐化图像
@@ -559,13 +557,10 @@ namespace DownLoadPhoto
         {
             if (image.Width == width && image.Height == height)
             {
-                Image re = (Image)image.Clone();               
-                return re;
+                return (Image)image.Clone();
             }
             //获取裁图片的位置和规格
             Size size = CalculateSize(image.Width, image.Height, width, height, (float)image.Width / image.Height > (float)width / height ? PictureEditMode.EqualHeight : PictureEditMode.EqualWidth);
-            Size pix = Size.Empty;
-            pix = size;
             Image result = null;
             // Float equality of the two aspect ratios; only exactly equal ratios skip the crop.
             if (((float)image.Width / (float)image.Height) == ((float)width / (float)height))
@@ -575,7 +570,7 @@ namespace DownLoadPhoto
             }
             else
             {
-                using (Image image1 = Cut(image, pix.Width, pix.Height))
+                using (Image image1 = Cut(image, size.Width, size.Height))
                 {
                     result = Resize(image1, width, height);
                     image1.Dispose();
@@ -602,13 +597,10 @@ namespace DownLoadPhoto
         {
             if (image.Width == width && image.Height == height)
             {
-                Image re = (Image)image.Clone();                
-                return re;
+                return (Image)image.Clone();
             }
             //获取裁图片的位置和规格
             Size size = CalculateSize(image.Width, image.Height, width, height, mode);
-            Size pix = Size.Empty;
-            pix = size;
             Image result = null;
             if (((float)image.Width / (float)image.Height) == ((float)width / (float)height))
             {
@@ -616,7 +608,7 @@ namespace DownLoadPhoto
             }
             else
             {
-                using (Image image1 = Cut(image, pix.Width, pix.Height))
+                using (Image image1 = Cut(image, size.Width, size.Height))
                 {
                     result = Resize(image1, width, height);
                 }

@@ -107,16 +107,13 @@ namespace DownLoadPhoto
                 default:
                     break;
             }
-            bool result = true;
-            string srcPhoto = sFile;
-            string descPhoto = dFile;
             // Only WH, W and H set flage, so Cut and any undefined enum value fall through to the
             // System.Drawing path below.
             if (flage)
             {
                 try
                 {
-                    using (MagickImage image = new MagickImage(srcPhoto))
+                    using (MagickImage image = new MagickImage(sFile))
                     {
                         // In WH mode both sides are non-zero and the picture is stretched to
                         // them; W and H keep the ratio.
@@ -129,18 +126,18 @@ namespace DownLoadPhoto
                         // The destination is removed before writing so an existing file is
                         // replaced; when deletion fails, the exception is caught and the method
                         // returns false.
-                        if (System.IO.File.Exists(descPhoto))
-                            System.IO.File.Delete(descPhoto);
+                        if (System.IO.File.Exists(dFile))
+                            System.IO.File.Delete(dFile);
                         if (isSetResolution)
                         {
                             image.Density = new Density(dpix, dpiy);
                         }
-                        image.Write(descPhoto);
+                        image.Write(dFile);
                     }
                 }
                 catch (Exception e)
                 {
-                    return result = false;
+                    return false;
                 }
             }
             else
@@ -187,9 +184,9 @@ namespace DownLoadPhoto
                         {
                             image.Density = new Density(dpix, dpiy);
                         }
-                        if (System.IO.File.Exists(descPhoto))
-                            System.IO.File.Delete(descPhoto);
-                        image.Write(descPhoto);
+                        if (System.IO.File.Exists(dFile))
+                            System.IO.File.Delete(dFile);
+                        image.Write(dFile);
                     }
                 }
                 catch (Exception)
@@ -205,7 +202,7 @@ namespace DownLoadPhoto
                 }
 
             }
-            return result;
+            return true;
         }
 
         /// <summary>

@@ -167,7 +167,7 @@ namespace DownLoadPhoto
         /// (0.0125). Every int falls in one of the first five branches, so the final else is never
         /// reached.
         /// </summary>
-        private float genShareVal(int width,int height)
+        private float genSharpenVal(int width,int height)
         {
             if (width >= 800)
             {
@@ -211,11 +211,11 @@ namespace DownLoadPhoto
             {
                 // Copying into a new Bitmap first gives a non-indexed image that Graphics can draw
                 // on later; indexed formats such as GIF would fail in Graphics.FromImage.
-                using (System.Drawing.Image resultImg = CutAndResize((System.Drawing.Image)new System.Drawing.Bitmap(srcImg), width, height, mode))
+                using (System.Drawing.Image resultImg = CutAndResize(new System.Drawing.Bitmap(srcImg), width, height, mode))
                 {
                     if (sharpen)
                     {                        
-                        using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg),genShareVal(width,height)))
+                        using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg),genSharpenVal(width,height)))
                         {
                             using (System.Drawing.Image waterMarkFinallyImg = DrawWaterMark(new System.Drawing.Bitmap(finallyImg), waterMarkFile, width, height))
                             {
@@ -253,11 +253,11 @@ namespace DownLoadPhoto
                 BackupImage(srcPath);
             using (System.Drawing.Image srcImg = System.Drawing.Image.FromFile(srcPath))
             {
-                using (System.Drawing.Image resultImg = CutAndResize((System.Drawing.Image)new System.Drawing.Bitmap(srcImg), width, height, mode))
+                using (System.Drawing.Image resultImg = CutAndResize(new System.Drawing.Bitmap(srcImg), width, height, mode))
                 {
                     if (sharpen)
                     {
-                        using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genShareVal(width, height)))
+                        using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genSharpenVal(width, height)))
                         {
                             using (System.Drawing.Image waterMarkFinallyImg = DrawWaterMark(new System.Drawing.Bitmap(finallyImg), waterMarkFile, width, height))
                             {
@@ -301,14 +301,14 @@ namespace DownLoadPhoto
                     {
                         if (srcPath.ToUpper().Contains("XX") || srcPath.ToUpper().Contains("PAK") || srcPath.ToUpper().Contains("A6") || srcPath.ToUpper().Contains("A7") || srcPath.ToUpper().Contains("B6") || srcPath.ToUpper().Contains("B7") || srcPath.ToUpper().Contains("C6") || srcPath.ToUpper().Contains("C7") || srcPath.ToUpper().Contains("D6") || srcPath.ToUpper().Contains("D7") || srcPath.ToUpper().Contains("E6") || srcPath.ToUpper().Contains("E7") || srcPath.ToUpper().Contains("F6") || srcPath.ToUpper().Contains("F7") || srcPath.ToUpper().Contains("G6") || srcPath.ToUpper().Contains("G7") || srcPath.ToUpper().Contains("H6") || srcPath.ToUpper().Contains("H7") || srcPath.ToUpper().Contains("I6") || srcPath.ToUpper().Contains("I7"))
                         {
-                            using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genShareVal(width, height)))
+                            using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genSharpenVal(width, height)))
                             {
                                 SaveImage(finallyImg, tagPath);
                             }
                         }
                         else
                         {
-                            using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genShareVal(width, height)))
+                            using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genSharpenVal(width, height)))
                             {
                                 SaveImage(finallyImg, tagPath);
                             }
@@ -502,14 +502,14 @@ namespace DownLoadPhoto
                     {                    
                         if (srcPath.ToUpper().Contains("XX") || srcPath.ToUpper().Contains("PAK") || srcPath.ToUpper().Contains("A6") || srcPath.ToUpper().Contains("A7") || srcPath.ToUpper().Contains("B6") || srcPath.ToUpper().Contains("B7") || srcPath.ToUpper().Contains("C6") || srcPath.ToUpper().Contains("C7") || srcPath.ToUpper().Contains("D6") || srcPath.ToUpper().Contains("D7") || srcPath.ToUpper().Contains("E6") || srcPath.ToUpper().Contains("E7") || srcPath.ToUpper().Contains("F6") || srcPath.ToUpper().Contains("F7") || srcPath.ToUpper().Contains("G6") || srcPath.ToUpper().Contains("G7") || srcPath.ToUpper().Contains("H6") || srcPath.ToUpper().Contains("H7") || srcPath.ToUpper().Contains("I6") || srcPath.ToUpper().Contains("I7"))
                         {
-                            using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genShareVal(width, height)))
+                            using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genSharpenVal(width, height)))
                             {
                                 SaveImage(finallyImg, tagPath);
                             }
                         }
                         else
                         {
-                            using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genShareVal(width, height)))
+                            using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genSharpenVal(width, height)))
                             {
                                 SaveImage(finallyImg, tagPath);
                             }
@@ -569,14 +569,14 @@ namespace DownLoadPhoto
                 {
                     if (srcPath.ToUpper().Contains("XX") || srcPath.ToUpper().Contains("PAK") || srcPath.ToUpper().Contains("A6") || srcPath.ToUpper().Contains("A7") || srcPath.ToUpper().Contains("B6") || srcPath.ToUpper().Contains("B7") || srcPath.ToUpper().Contains("C6") || srcPath.ToUpper().Contains("C7") || srcPath.ToUpper().Contains("D6") || srcPath.ToUpper().Contains("D7") || srcPath.ToUpper().Contains("E6") || srcPath.ToUpper().Contains("E7") || srcPath.ToUpper().Contains("F6") || srcPath.ToUpper().Contains("F7") || srcPath.ToUpper().Contains("G6") || srcPath.ToUpper().Contains("G7") || srcPath.ToUpper().Contains("H6") || srcPath.ToUpper().Contains("H7") || srcPath.ToUpper().Contains("I6") || srcPath.ToUpper().Contains("I7"))
                     {
-                        using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genShareVal(newWidth, newHeight)))
+                        using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genSharpenVal(newWidth, newHeight)))
                         {
                             SaveImage(finallyImg, tagPath);
                         }
                     }
                     else
                     {
-                        using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genShareVal(newWidth, newHeight)))
+                        using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genSharpenVal(newWidth, newHeight)))
                         {
                             SaveImage(finallyImg, tagPath);
                         }
@@ -604,11 +604,11 @@ namespace DownLoadPhoto
                 BackupImage(srcPath);
             using (System.Drawing.Image srcImg = System.Drawing.Image.FromFile(srcPath))
             {
-                using (System.Drawing.Image resultImg = CutAndResize((System.Drawing.Image)new System.Drawing.Bitmap(srcImg), width, height))
+                using (System.Drawing.Image resultImg = CutAndResize(new System.Drawing.Bitmap(srcImg), width, height))
                 {
                     if (sharpen)
                     {
-                        using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genShareVal(width, height)))
+                        using (System.Drawing.Image finallyImg = KiSharpen(new System.Drawing.Bitmap(resultImg), genSharpenVal(width, height)))
                         {
                             using (System.Drawing.Image waterMarkFinallyImg = DrawWaterMark(new System.Drawing.Bitmap(finallyImg), waterMarkFile, width, height))
                             {
@@ -866,7 +866,6 @@ namespace DownLoadPhoto
         /// </summary>
         public void RemoveImage(string sourcefile, string targerfile)
         {
-            string fileName = Path.GetFileName(targerfile);
             string dir = Path.GetDirectoryName(Path.GetFullPath(targerfile));
 
             if (!Directory.Exists(dir))
@@ -1302,28 +1301,25 @@ namespace DownLoadPhoto
         {
             if (image.Width == width && image.Height == height)
             {
-                System.Drawing.Image result = (System.Drawing.Image)image.Clone();
-                return result;
+                return (System.Drawing.Image)image.Clone();
             }
 
             Size cutsize = CalculateSize(image.Width, image.Height, width, height, (float)image.Width / image.Height > (float)width / height ? PictureEditMode.EqualHeight : PictureEditMode.EqualWidth);
-            Size size = Size.Empty;
-            size = cutsize;
-            System.Drawing.Image result_ = null;
+            System.Drawing.Image result = null;
             // The exact float comparison only skips cropping when the ratios are bit-equal.
             if ((float)image.Width / (float)image.Height == (float)width / (float)height)
             {
-                result_ = Resize(image, width, height);
+                result = Resize(image, width, height);
             }
             else
             {
-                using (System.Drawing.Image cutImg = Cut(image, size.Width, size.Height))
+                using (System.Drawing.Image cutImg = Cut(image, cutsize.Width, cutsize.Height))
                 {
-                    result_ = Resize(cutImg, width, height);
+                    result = Resize(cutImg, width, height);
                 }
             }
 
-            return result_;
+            return result;
         }
 
         /// <summary>
@@ -1341,9 +1337,6 @@ namespace DownLoadPhoto
             }
 
             Size cutsize = CalculateSize(image.Width, image.Height, width, height, (float)image.Width / image.Height > (float)width / height ? PictureEditMode.EqualHeight : PictureEditMode.EqualWidth);
-            Size size = Size.Empty;
-            size = cutsize;
-            string result_ = null;
             if ((float)image.Width / (float)image.Height == (float)width / (float)height)
             {
                 ReducedImageStr(width, height, image, targerpath, sharpen);
@@ -1351,14 +1344,14 @@ namespace DownLoadPhoto
             }
             else
             {
-                using (System.Drawing.Image cutImg = Cut(image, size.Width, size.Height))
+                using (System.Drawing.Image cutImg = Cut(image, cutsize.Width, cutsize.Height))
                 {
                     ReducedImageStr(width, height, cutImg, targerpath, sharpen);
                 }
                 image.Dispose();
             }
 
-            return result_;
+            return null;
         }
 
         /// <summary>
@@ -1383,26 +1376,23 @@ namespace DownLoadPhoto
         {
             if (image.Width == width && image.Height == height)
             {
-                System.Drawing.Image result = (System.Drawing.Image)image.Clone();
-                return result;
+                return (System.Drawing.Image)image.Clone();
             }
 
             Size cutsize = CalculateSize(image.Width, image.Height, width, height, mode);
-            Size size = Size.Empty;
-            size = cutsize;
-            System.Drawing.Image result_ = null;
+            System.Drawing.Image result = null;
             if ((float)image.Width / (float)image.Height == (float)width / (float)height)
             {
-                result_ = Resize(image, width, height);
+                result = Resize(image, width, height);
             }
             else
             {
-                using (System.Drawing.Image cutImg = Cut(image, size.Width, size.Height))
+                using (System.Drawing.Image cutImg = Cut(image, cutsize.Width, cutsize.Height))
                 {
-                    result_ = Resize(cutImg, width, height);
+                    result = Resize(cutImg, width, height);
                 }
             }
-            return result_;
+            return result;
         }
 
         /// <summary>
@@ -1458,11 +1448,9 @@ namespace DownLoadPhoto
             System.Drawing.Image _img = image;
             try
             {
-                System.Drawing.Image sourceImage = image;
-
                 Image.GetThumbnailImageAbort myCallback = new Image.GetThumbnailImageAbort(ThumbnailCallback);
 
-                _img = sourceImage.GetThumbnailImage(Width, Height, myCallback, System.IntPtr.Zero);
+                _img = image.GetThumbnailImage(Width, Height, myCallback, System.IntPtr.Zero);
 
                 return _img;
 
@@ -1481,15 +1469,13 @@ namespace DownLoadPhoto
         {
             System.Drawing.Image _img = sourceImage;
 
-            System.Drawing.Image sourceImage_index = sourceImage;
-
             long lgqual = long.Parse(System.Configuration.ConfigurationManager.AppSettings["precision"].ToString());
 
             try
             {
                 Image.GetThumbnailImageAbort myCallback = new Image.GetThumbnailImageAbort(ThumbnailCallback);
 
-                _img = sourceImage_index.GetThumbnailImage(Width, Height, myCallback, System.IntPtr.Zero);
+                _img = sourceImage.GetThumbnailImage(Width, Height, myCallback, System.IntPtr.Zero);
 
                 //编辑之后保存图片
 
@@ -1497,13 +1483,13 @@ namespace DownLoadPhoto
 
                 _img.Dispose();
 
-                sourceImage_index.Dispose();
+                sourceImage.Dispose();
 
             }
             catch (Exception)
             {
                 _img.Dispose();
-                sourceImage_index.Dispose();
+                sourceImage.Dispose();
                 throw;
             }
         }
@@ -1514,8 +1500,7 @@ namespace DownLoadPhoto
         /// </summary>
         private Size CalculateSize(int imgWidth, int imgHeight, int spcfWidth, int spcfHeight, PictureEditMode mode)
         {
-            Size newsize;
-            newsize = new Size();
+            Size newsize = new Size();
             float specRatio = (float)spcfWidth / (float)spcfHeight;
             if (mode == PictureEditMode.EqualWidth)
             {
@@ -1536,8 +1521,7 @@ namespace DownLoadPhoto
         /// </summary>
         private Size CalculateSize(int imgWidth, int imgHeight, int newPix, PictureEditMode mode)
         {
-            Size newsize;
-            newsize = new Size();
+            Size newsize = new Size();
             float ratio = (float)imgWidth / (float)imgHeight;
             if (mode == PictureEditMode.EqualWidth)
             {
