@@ -2611,7 +2611,7 @@ namespace DownLoadPhoto
                 if (fi.FullName.Contains("SS_0800_1200"))
                 {
                     string saveFilePathIII = Path.Combine(fi.DirectoryName, "SS_0800_1200II.JPG");
-                    if (!(fi.Length < 500000))
+                    if (fi.Length >= 500000)
                     {
                         ImageChange img1 = new ImageChange();
                         img1.Thumbnail(sourcefile, saveFilePathIII, 1200, 800, 90, ImageChange.ImgThumbnailType.H, 1);
