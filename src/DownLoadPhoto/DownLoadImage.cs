@@ -2543,10 +2543,7 @@ namespace DownLoadPhoto
                                     File.Delete(saveFilePathII);
                                 }
                                 else
-                                {
-                                    File.Delete(saveFilePathIII);
-                                    File.Move(saveFilePathII, saveFilePathIII);
-                                }
+                                    editimage.RemoveImage(saveFilePathII, saveFilePathIII);
 
                                 result = Path.Combine(fi.DirectoryName, "SS_0800_1200_B2C.JPG");
                             }
